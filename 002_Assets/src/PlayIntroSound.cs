@@ -101,6 +101,7 @@ public class PlayIntroSound : MonoBehaviour {
 			if (LanguageManager.langNames[i] == aca) nposlan = i;
 		}
 		GUISettingss.defaultLanguage= PlayerPrefs.GetInt("Language",nposlan);
+		StartCoroutine (LanguageManager.LoadLanguage (GUISettingss.defaultLanguage));
 
 		string tl= "Arabic,1\nChinese,1\nEnglish,1\nFrench,1\nGerman,1\nHindi,1\nItalian,1\nJapanese,1\nKorean,1\nPortuguese,1\nRussian,1\nSpanish,1";
 		GUISettingss.langsVersions = PlayerPrefs.GetString ("LangVersions",tl);

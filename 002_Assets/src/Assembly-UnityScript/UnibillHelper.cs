@@ -611,7 +611,7 @@ public class UnibillHelper : MonoBehaviour
              string[] subslines = check_post.text.Split("|"[0]);
 			string keytemp;
             if(check_post.text.Contains("License Verified.")) {
-				keytemp = GUIAbout.generatePassword(SystemInfo.deviceUniqueIdentifier, GUIAbout.gameNameKEY);
+				keytemp = GUIAbout.generatePassword(SystemInfo.deviceUniqueIdentifier, PlayIntroSound.gameNameKEY);
                 if(subslines[1] == Md5.Md5Sum(keytemp + "YOUR_LICENSE_HASH_SALT")) {
                     GUIAbout.unlocked = true;
                     PlayerPrefs.SetString("Email", SystemInfo.deviceUniqueIdentifier);

@@ -462,7 +462,7 @@ public class GUISettingss : MonoBehaviour
             {
                 if (Application.platform == RuntimePlatform.OSXPlayer) Application.OpenURL("http://www.game-portal.example/Domino/downloads/MacOSX/Domino.zip");
                 if (Application.platform == RuntimePlatform.WindowsPlayer) Application.OpenURL("http://www.game-portal.example/Domino/downloads/Windows/Domino.zip");
-                if (Application.platform == RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open", "http://www.game-portal.example/Domino/downloads/Linux/Domino.zip");
+                if (Application.platform == RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open", "http://www.game-portal.example/Domino/downloads/Linux/Domino.zip");
             }
         }
 
