@@ -61,8 +61,8 @@ public static class Levels
 
 		GameObject cam = new GameObject("Main Camera");
 		cam.AddComponent<Camera>();
-		cam.transform.position = new Vector3(0, 40, 0);
-		cam.transform.eulerAngles = new Vector3(90, 0, 0);
+		cam.transform.position = new Vector3(0, 40, -23);
+		cam.transform.eulerAngles = new Vector3(60, 0, 0);
 		cam.AddComponent<CameraControl>().target = board.transform;
 
 		GameObject trial = new GameObject("TrialControl");

@@ -52,7 +52,7 @@ namespace UnityEngine
 	{
 		public string kind, text, skin, value;
 		public Rect rect;
-		public override string ToString() { return string.Format("{0} \"{1}\" [{2}] {3}{4}", kind, text, skin, rect, value == null ? string.Empty : " = " + value); }
+		public override string ToString() { return string.Format("{0} \"{1}\" [{2}] {3}{4}", kind, text.Replace("\n", "\\n"), skin, rect, value == null ? string.Empty : " = " + value); }
 	}
 
 	public static class GUI

@@ -52,7 +52,7 @@ public partial class Analytiks : MonoBehaviour
             Directory.CreateDirectory(logspath);
         }
         if (Application.platform == RuntimePlatform.LinuxPlayer) {
-            logspath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/" + gameName + "/Logs";
+            logspath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + "/Library/Application Support/quabeTix Games/" + gameName + "/Logs";
             if (!Directory.Exists(logspath)) Directory.CreateDirectory(logspath);
         }
         runs = PlayerPrefs.GetInt("Runs", 0);
