@@ -174,7 +174,7 @@ namespace Servers
 					users.Remove(old);
 
 				int lastId = messages.Count;
-				string msgs = last == 0 ? "" : string.Join("|", messages.Where(m => m.Id > last).Select(m => m.Id + "*" + m.From + "*" + m.Text));
+				string msgs = string.Join("|", messages.Where(m => m.Id > last).Select(m => m.Id + "*" + m.From + "*" + m.Text));
 				string list = string.Join("|", users.Select(u => u.Value.Status + "#" + u.Value.Name + "*" + u.Key));
 				return lastId + "^" + msgs + "^" + list;
 			}

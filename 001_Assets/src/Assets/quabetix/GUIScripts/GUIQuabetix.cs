@@ -398,7 +398,7 @@ public virtual IEnumerator Beam()
 			// to reject invitations while busy with another player
 			if(invited != player && invited!=string.Empty || invitedby != player && invitedby!=string.Empty)
 			{
-				if(msg.Substring(0,3)==protocol && msg.IndexOf("invitation to "+username)>-1)StartCoroutine(SendMsg(protocol+" "+" Invitation denied from "+username+" to "+player));
+				if(msg.Substring(0,3)==protocol && msg.IndexOf("invitation to "+username)>-1)StartCoroutine(SendMsg(protocol+" Invitation denied from "+username+" to "+player));
 			}
 			
 			if(msg.Substring(0,3)!=protocol && msg.IndexOf("invitation to "+username)>-1)
