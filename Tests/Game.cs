@@ -39,6 +39,9 @@ public abstract class Game : IDisposable
 
 	protected void Start(AppStore store = AppStore.Desktop)
 	{
+		GUIQuabetix.allTests = GUIQuabetix.loggedin = GUISettingss.onlinemode = false;
+		GUIQuabetix.invited = GUIQuabetix.invitedby = string.Empty;
+		GUIQuabetix.lastID = "0";
 		Host.Start(store);
 	}
 
