@@ -125,7 +125,8 @@ namespace UnityEngine
 			Rect screen;
 			Vector2? click = Input.click;
 			if (!Draw("Slider", position, string.Empty, skin.name, value.ToString("0.##"), true, out screen)) return value;
-			return leftValue + Mathf.Clamp((click.Value.x - screen.x) / screen.width, 0, 1) * (rightValue - leftValue);
+			const float thumb = 10;
+			return leftValue + Mathf.Clamp((click.Value.x - screen.x - thumb / 2) / (screen.width - thumb), 0, 1) * (rightValue - leftValue);
 		}
 
 		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount)
