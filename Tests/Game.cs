@@ -42,7 +42,7 @@ public abstract class Game : IDisposable
 		GUIQuabetix.allTests = GUIQuabetix.loggedin = GUISettingss.onlinemode = false;
 		GUIQuabetix.invited = GUIQuabetix.invitedby = string.Empty;
 		GUIQuabetix.lastID = "0";
-		GUISettingss.newVersion = false;
+		GUISettingss.newVersion = PlayIntroSound.mobile = false;
 		Host.Start(store);
 	}
 

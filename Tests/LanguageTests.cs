@@ -1,0 +1,38 @@
+using System.Globalization;
+using UnityEngine;
+using Xunit;
+
+public class LanguageTests : Game
+{
+	[Fact]
+	public void AFlagSwitchesEveryTextAtOnceAndTheNextStartKeepsIt()
+	{
+		Start();
+		Do("wait 5");
+		Click("Button", "Settings");
+		Do("click 490 690");
+		Assert.NotNull(Drawn("Label", "Mode de jeu"));
+		Assert.NotNull(Drawn("Button", "Paramètres"));
+		Do("click 730 690");
+		Assert.Equal(7, GUISettingss.defaultLanguage);
+		Assert.NotNull(Drawn("Label", "プレイモード"));
+		Assert.NotNull(Drawn("Button", "設定"));
+		Click("Button", "ゲーム");
+		Start();
+		Do("wait 1");
+		Assert.True(LanguageManager.allDone);
+		Assert.Equal("ゲーム", LanguageManager.GetText("Game"));
+		Assert.Equal(7, GUISettingss.defaultLanguage);
+	}
+
+	[Fact]
+	public void AFirstStartTakesTheSystemLanguage()
+	{
+		CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
+		Start();
+		Do("wait 5");
+		CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
+		Assert.Equal(4, GUISettingss.defaultLanguage);
+		Assert.NotNull(Drawn("Button", "Neues Spiel"));
+	}
+}
