@@ -25,6 +25,19 @@ public class LanguageTests : Game
 		Assert.Equal(7, GUISettingss.defaultLanguage);
 	}
 
+	static string[] Keys(string language)
+	{
+		string file = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources/Languages", language + ".txt");
+		return System.Array.ConvertAll(System.IO.File.ReadAllLines(file), l => l.Substring(0, l.IndexOf('=')));
+	}
+
+	[Fact]
+	public void EveryLanguageHoldsEveryKey()
+	{
+		Assert.Contains("Seven", Keys("English"));
+		foreach (string language in LanguageManager.langNames) Assert.Equal(Keys("English"), Keys(language));
+	}
+
 	[Fact]
 	public void AFirstStartTakesTheSystemLanguage()
 	{

@@ -84,6 +84,12 @@ public class OnlineTests : Game
 		Do("wait 9");
 		Assert.NotNull(Drawn("Label", "Bob is not online."));
 		Do("wait 3");
+		Say("Bob");
+		Do("wait 2.5");
+		Click("SelectionGrid", "Bob");
+		Click("SelectionGrid", "Bob");
+		Click("Button", "Cancel");
+		Assert.Contains("010 Invitation cancelled from " + me + " to Bob", Say("Bob"));
 		Click("SelectionGrid", me);
 		Click("SelectionGrid", me);
 		Assert.NotNull(Drawn("Label", "Please invite another player."));
@@ -106,6 +112,10 @@ public class OnlineTests : Game
 		Do("wait 2.5");
 		Assert.NotNull(Drawn("Label", "Invitation cancelled by Bob"));
 		Assert.Equal(string.Empty, GUIQuabetix.invitedby);
+		Say("Dave", "009 Domino invitation to " + me + " with 6-False-7");
+		Do("wait 2.5");
+		Assert.NotNull(Drawn("Label", "Dave sent you an invitation from a different game version."));
+		Assert.Contains("Different protocols from " + me + " to Dave", Say("Dave"));
 	}
 
 	[Fact]
