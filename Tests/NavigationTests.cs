@@ -58,4 +58,11 @@ public class NavigationTests : Game
 		Assert.True(GUISettingss.startNewGame && GUISettingss.fullNewGame);
 		Assert.Equal(string.Empty, GUISettingss.gameChain);
 	}
+
+	[Fact]
+	public void ALockedTresDmBuildShowsNoBar()
+	{
+		Start(AppStore.TresDm);
+		Assert.Equal("level Game\n", Do("wait 5"));
+	}
 }

@@ -100,7 +100,7 @@ public class PurchaseTests : Game
 		string[] keys = { "IAPSystemNotReady", "IAPSystemNotAvailable", "IAPPressRestore", "IAPItemNotAvailable", "IAPInvalidReceipt", "IAPPurchaseCancelled", "IAPPaymentDeclined", "IAPUnknownError" };
 		for (int reason = 0; reason < keys.Length; reason++) {
 			GUIAbout.showOK = false;
-			helper.onFailed(new PurchaseFailedEvent { PurchasedItem = UnibillHelper.items[0], Reason = (PurchaseFailureReason)reason });
+			helper.onFailed(new PurchaseFailedEvent { Reason = (PurchaseFailureReason)reason });
 			Assert.Equal(LanguageManager.GetText(keys[reason]), GUIAbout.messageString);
 			Assert.True(GUIAbout.showOK);
 		}

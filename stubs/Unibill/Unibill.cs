@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace Unibill
 {
-	public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
+	public enum UnibillState { SUCCESS, CRITICAL_ERROR }
 
 	public enum PurchaseFailureReason { BILLER_NOT_READY, BILLING_UNAVAILABLE, ITEM_ALREADY_OWNED, ITEM_UNAVAILABLE, INVALID_RECEIPT, USER_CANCELLED, PAYMENT_DECLINED, UNKNOWN }
 
@@ -27,7 +27,6 @@ namespace Unibill
 
 	public class PurchaseFailedEvent
 	{
-		public PurchasableItem PurchasedItem;
 		public PurchaseFailureReason Reason;
 	}
 

@@ -190,7 +190,7 @@ namespace UnityEngine
 					}
 		}
 
-		public static void Call(MonoBehaviour b, string name, params object[] args)
+		static void Call(MonoBehaviour b, string name, params object[] args)
 		{
 			string key = b.GetType().FullName + "." + name;
 			MethodInfo m;
@@ -226,7 +226,6 @@ namespace UnityEngine
 		{
 			frameCount++;
 			Time.time += step;
-			Input.BeginFrame();
 			foreach (MonoBehaviour b in Live(false)) if (!b.awoken) { b.awoken = true; Call(b, "Awake"); }
 			foreach (MonoBehaviour b in Live(true)) if (!b.started) { b.started = true; Call(b, "Start"); }
 			foreach (MonoBehaviour b in Live(true)) Call(b, "Update");

@@ -31,7 +31,7 @@ namespace UnityEngine
 	{
 		public string name = string.Empty;
 		public TextAnchor alignment;
-		public float lineHeight = 20, charWidth = 8;
+		const float lineHeight = 20, charWidth = 8;
 
 		// the height of the text wrapped to a width
 		public float CalcHeight(GUIContent content, float width)

@@ -59,7 +59,7 @@ namespace UnityEngine
 
 	public enum KeyCode { R }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved }
 
 	public struct Touch
 	{
@@ -99,8 +99,6 @@ namespace UnityEngine
 		public static void Press(string key) { keys.Add(key); keysDown.Add(key); }
 		// the wheel or a trackpad scrolled by (dx, dy) in the next frame
 		public static void Scroll(float dx, float dy) { scroll = new Vector2(dx, dy); scrolling = true; axes["Mouse ScrollWheel"] = dy; }
-
-		internal static void BeginFrame() { }
 
 		internal static void EndFrame()
 		{
@@ -180,7 +178,6 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		public string text { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
 
 		public WWW(string url) : this(url, null) { }
 
