@@ -57,7 +57,7 @@ namespace UnityEngine
 			}
 		}
 
-		static float Repeat360(float a) { a %= 360; if (a < 0) a += 360; return (float)Math.Round(a, 4) % 360; }
+		static float Repeat360(float a) { a %= 360; if (a < 0) a += 360; return (float)Math.Round(a, 4) % 360 + 0f; }
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
