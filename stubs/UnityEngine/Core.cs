@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
+	public enum Space { World }
 
 	public class Object
 	{
@@ -96,8 +96,7 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 eulers, Space relativeTo)
 		{
-			Quaternion q = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
-			rotation = relativeTo == Space.World ? q * rotation : rotation * q;
+			rotation = Quaternion.Euler(eulers.x, eulers.y, eulers.z) * rotation;
 		}
 	}
 
