@@ -51,6 +51,7 @@ public class OnlineTests : Game
 	public void InviteeTakesTheInvitersRulesChatsAndTheTrialLimitDropsTheGame()
 	{
 		LogIn();
+		Say("Carol", "hi");
 		Say("Bob", "010 Domino invitation to " + me + " with 9-True-5");
 		Do("wait 2.5");
 		Assert.NotNull(Drawn("Label", "You are invited to play by Bob Do you want to accept?"));

@@ -115,6 +115,7 @@ public class PurchaseTests : Game
 		UnibillHelper.doDeactivate = false;
 		helper.onAppReceiptRefreshed("not a receipt");
 		Assert.True(UnibillHelper.doDeactivate);
-		UnibillHelper.doDeactivate = false;
+		Assert.StartsWith("level Game", Do("wait 5"));
+		Assert.False(UnibillHelper.doDeactivate);
 	}
 }

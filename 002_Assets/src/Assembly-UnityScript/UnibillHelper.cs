@@ -44,7 +44,7 @@ public class UnibillHelper : MonoBehaviour
     {
         iapurchases = new List<string>();
         timestamps = new List<string>();
-        macvaladdress = "http://www.validation-server.example/jfnklvaduihwefbffnwk/ValidateReceipt.php";
+        macvaladdress = "https://www.validation-server.example/jfnklvaduihwefbffnwk/ValidateReceipt.php";
         googvaladdress = "https://www.validation-server.example/jfnklvaduihwefbffnwk/PlayValidation.php";
         amazvaladdress = "https://www.validation-server.example/jfnklvaduihwefbffnwk/AmazonValidator.php";
         samsungvaladdress = "https://www.validation-server.example/jfnklvaduihwefbffnwk/SamsungValidator.php";
@@ -66,7 +66,7 @@ public class UnibillHelper : MonoBehaviour
 
     public virtual void Start()
     {
-        enabled = false;
+        enabled = true;
         if (GUIAbout.unibill)
         {
             if (Resources.Load("unibillInventory.json") == null)

@@ -125,7 +125,7 @@ public virtual IEnumerator Login()
 		loginForm.AddField("req_username", username);
 		loginForm.AddField("req_password", password);
 
-		WWW hs_post = new WWW("http://www.gameroom.example/forum/GameLogin.php", loginForm);
+		WWW hs_post = new WWW("https://www.gameroom.example/forum/GameLogin.php", loginForm);
 		errorstring=LanguageManager.GetText("Connecting");
 		yield return hs_post;
 		
@@ -159,6 +159,7 @@ public virtual IEnumerator Login()
 				if (!string.IsNullOrEmpty(hs_check.error))
 				{
 					errorstring=LanguageManager.GetText("Error")+": "+hs_check.error;
+					GUISettingss.disabled=false;
 					loggedin=false;
 					StartCoroutine(FadeMessage());
 					yield break;
@@ -174,7 +175,7 @@ public virtual IEnumerator Login()
 						for(int i=0;i<strSplits.length;i++)
 						{
 							string str = strSplits[i] as string;
-							if(str.IndexOf(username)>-1)connected=true;
+							if(str.Substring(str.IndexOf("#")+1)==username)connected=true;
 						}
 					}
 
@@ -217,7 +218,7 @@ public virtual IEnumerator Login()
 					for(int i=0;i<strSplits.length;i++)
 					{
 						string str =strSplits[i] as string;
-						if(str.IndexOf(username)>-1)connected=true;
+						if(str.Substring(str.IndexOf("#")+1)==username)connected=true;
 					}
 				}
 				
@@ -375,7 +376,7 @@ public virtual IEnumerator Beam()
 			}
 			
 			//  to start the game
-			if(invited==player && msg.Substring(0,3)==protocol && msg.IndexOf("invitation to "+username)>-1)
+			if(invited==player && msg.StartsWith(protocol) && msg.IndexOf("invitation to "+username)>-1)
 			{
 				opponent=invited;
 				if(string.Compare(username,opponent)>0)StartCoroutine(Gotoplay(1));
@@ -383,7 +384,7 @@ public virtual IEnumerator Beam()
 			}
 			
 			//  to receive invitation
-			if(invited==string.Empty && invitedby==string.Empty && msg.Substring(0,3)==protocol && msg.IndexOf("invitation to "+username)>-1)
+			if(invited==string.Empty && invitedby==string.Empty && msg.StartsWith(protocol) && msg.IndexOf("invitation to "+username)>-1)
 			{
 				invitedby=player;
 				msgstring=LanguageManager.GetText("InvitedToPlay")+" "+LanguageManager.GetText("by")+" "+player+" "+LanguageManager.GetText("DoYouWantAccept");
@@ -398,10 +399,10 @@ public virtual IEnumerator Beam()
 			// to reject invitations while busy with another player
 			if(invited != player && invited!=string.Empty || invitedby != player && invitedby!=string.Empty)
 			{
-				if(msg.Substring(0,3)==protocol && msg.IndexOf("invitation to "+username)>-1)StartCoroutine(SendMsg(protocol+" Invitation denied from "+username+" to "+player));
+				if(msg.StartsWith(protocol) && msg.IndexOf("invitation to "+username)>-1)StartCoroutine(SendMsg(protocol+" Invitation denied from "+username+" to "+player));
 			}
 			
-			if(msg.Substring(0,3)!=protocol && msg.IndexOf("invitation to "+username)>-1)
+			if(!msg.StartsWith(protocol) && msg.IndexOf("invitation to "+username)>-1)
 			{
 				StartCoroutine(SendMsg(protocol+" "+" Different protocols from "+username+" to "+player));
 				if(invited==string.Empty && invitedby==string.Empty)
