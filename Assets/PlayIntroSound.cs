@@ -64,30 +64,30 @@ public class PlayIntroSound : MonoBehaviour {
 		GUIAbout.coincharged = false;
 		theemail = string.Empty;
 		thecode = string.Empty;
-		GUISettingss.tileType = PlayerPrefs.GetInt ("TileType", 0);
-		GUISettingss.tableType = PlayerPrefs.GetInt ("TableType", 0);
-		if (PlayerPrefs.GetInt ("SetType") != GUISettingss.iSetType)
+		GUISettings.tileType = PlayerPrefs.GetInt ("TileType", 0);
+		GUISettings.tableType = PlayerPrefs.GetInt ("TableType", 0);
+		if (PlayerPrefs.GetInt ("SetType") != GUISettings.iSetType)
 			GUINavegation.importantChange = true;
-		GUISettingss.iSetType = PlayerPrefs.GetInt ("SetType", 6);
-		GUISettingss.iSetSize = (GUISettingss.iSetType + 1) * (GUISettingss.iSetType + 2) / 2;
+		GUISettings.iSetType = PlayerPrefs.GetInt ("SetType", 6);
+		GUISettings.iSetSize = (GUISettings.iSetType + 1) * (GUISettings.iSetType + 2) / 2;
 
-		GUISettingss.iRackCount = PlayerPrefs.GetInt ("RackCount", 7);
-		GUISettingss.isOrderClockwise = (PlayerPrefs.GetInt ("CWRotation", 0) == 1);
-		GUISettingss.iPlayerCount = PlayerPrefs.GetInt ("PlayerCount", 2);
-		GUISettingss.keepStealing = PlayerPrefs.GetInt ("KeepStealing", 0) == 1;
-		GUISettingss.showInstructions = PlayerPrefs.GetInt ("ShowInstructions", 1) == 1;
+		GUISettings.iRackCount = PlayerPrefs.GetInt ("RackCount", 7);
+		GUISettings.isOrderClockwise = (PlayerPrefs.GetInt ("CWRotation", 0) == 1);
+		GUISettings.iPlayerCount = PlayerPrefs.GetInt ("PlayerCount", 2);
+		GUISettings.keepStealing = PlayerPrefs.GetInt ("KeepStealing", 0) == 1;
+		GUISettings.showInstructions = PlayerPrefs.GetInt ("ShowInstructions", 1) == 1;
 
-		for (int i = 0; i < GUISettingss.players.Length; i++) {
-			if(i==0) GUISettingss.players [i] = (PlayerPrefs.GetInt ("PlayerOrCPU"+i, 1) == 1);
-			else GUISettingss.players [i] = (PlayerPrefs.GetInt ("PlayerOrCPU"+i, 0) == 1);
+		for (int i = 0; i < GUISettings.players.Length; i++) {
+			if(i==0) GUISettings.players [i] = (PlayerPrefs.GetInt ("PlayerOrCPU"+i, 1) == 1);
+			else GUISettings.players [i] = (PlayerPrefs.GetInt ("PlayerOrCPU"+i, 0) == 1);
 			if (PlayerPrefs.GetInt ("PlayerOrCPU"+i) == 1 && i>0)
-				GUISettingss.passAndPlay = true;
+				GUISettings.passAndPlay = true;
 		}
 		
-		GUISettingss.volumeFX = PlayerPrefs.GetFloat ("VolumeFX", 1.0f);
-		GUISettingss.volumeBG = PlayerPrefs.GetFloat ("VolumeBG", 0.5f);
-		GUISettingss.fasterRender = PlayerPrefs.GetInt("FasterRender", 0) == 1;
-		GUISettingss.gameChain = PlayerPrefs.GetString("CurrentState");
+		GUISettings.volumeFX = PlayerPrefs.GetFloat ("VolumeFX", 1.0f);
+		GUISettings.volumeBG = PlayerPrefs.GetFloat ("VolumeBG", 0.5f);
+		GUISettings.fasterRender = PlayerPrefs.GetInt("FasterRender", 0) == 1;
+		GUISettings.gameChain = PlayerPrefs.GetString("CurrentState");
 
 		Analytiks.runs = PlayerPrefs.GetInt ("Runs", 0);
 		Analytiks.runs++;
@@ -100,13 +100,13 @@ public class PlayIntroSound : MonoBehaviour {
 		for (int i=0; i<12; i++) {
 			if (LanguageManager.langNames[i] == aca) nposlan = i;
 		}
-		GUISettingss.defaultLanguage= PlayerPrefs.GetInt("Language",nposlan);
-		StartCoroutine (LanguageManager.LoadLanguage (GUISettingss.defaultLanguage));
+		GUISettings.defaultLanguage= PlayerPrefs.GetInt("Language",nposlan);
+		StartCoroutine (LanguageManager.LoadLanguage (GUISettings.defaultLanguage));
 
 		string tl= "Arabic,1\nChinese,1\nEnglish,1\nFrench,1\nGerman,1\nHindi,1\nItalian,1\nJapanese,1\nKorean,1\nPortuguese,1\nRussian,1\nSpanish,1";
-		GUISettingss.langsVersions = PlayerPrefs.GetString ("LangVersions",tl);
-		if (GUISettingss.langsVersions.Length < 50) GUISettingss.langsVersions = tl;
-		if (GUISettingss.langsVersions == null) GUISettingss.langsVersions = tl;
+		GUISettings.langsVersions = PlayerPrefs.GetString ("LangVersions",tl);
+		if (GUISettings.langsVersions.Length < 50) GUISettings.langsVersions = tl;
+		if (GUISettings.langsVersions == null) GUISettings.langsVersions = tl;
 				
 		theemail = PlayerPrefs.GetString("Email", string.Empty);
 		thecode = PlayerPrefs.GetString("KeyCode", string.Empty);
@@ -275,16 +275,16 @@ public class PlayIntroSound : MonoBehaviour {
 		int w= Screen.width;
 		int h= Screen.height;
 		
-		if (Screen.width < GUISettingss.widthLimit){
-			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3(1f * Screen.width / GUISettingss.widthLimit, 1f * Screen.width / GUISettingss.widthLimit, 1));
-			w = GUISettingss.widthLimit;
-			h = GUISettingss.widthLimit * Screen.height / Screen.width;
+		if (Screen.width < GUISettings.widthLimit){
+			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3(1f * Screen.width / GUISettings.widthLimit, 1f * Screen.width / GUISettings.widthLimit, 1));
+			w = GUISettings.widthLimit;
+			h = GUISettings.widthLimit * Screen.height / Screen.width;
 		}
 		GUI.skin = skinrest;
 		GUI.skin.label.alignment = TextAnchor.UpperCenter;
 		GUI.Label (new Rect (w / 2 - 200, (float)h * 0.1f, 400, 50), messageString);
 		if ((appStore == AppStore.Desktop && PlayIntroSound.publmayorversion != PlayIntroSound.mayorversion)) {
-			GUISettingss.newVersion=true;
+			GUISettings.newVersion=true;
 			if (GUI.Button (new Rect (w / 2 - 130, (int)(h - 80), 260, 60), LanguageManager.GetText ("Download New Version"))) {
 				if (Application.platform == RuntimePlatform.OSXPlayer)
 					Application.OpenURL ("http://www.quabetix.com/" + gameNameURL + "/downloads/MacOSX/" + gameNameZIP + ".zip");

@@ -20,12 +20,12 @@ public class TrialControl : MonoBehaviour
 					StartCoroutine(checkPPPRegister ());
 				}
 			} else {
-				if (GUISettingss.onlinemode && GUIQuabetix.loggedin) {
+				if (GUISettings.onlinemode && GUIQuabetix.loggedin) {
 					GUINavegation.disconnect = true;
 				}
-				GUISettingss.startNewGame = true;
-				GUISettingss.fullNewGame = true;
-				GUISettingss.gameChain = string.Empty;
+				GUISettings.startNewGame = true;
+				GUISettings.fullNewGame = true;
+				GUISettings.gameChain = string.Empty;
 				Application.LoadLevel("About");
 			}
 		}

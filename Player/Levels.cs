@@ -40,8 +40,8 @@ public static class Levels
 		GameObject board = new GameObject("Board");
 		Material[] baseDesigns = Designs("TileBase"), num1Designs = Designs("TileNumbers1"), num2Designs = Designs("TileNumbers2");
 		Material[] tileMaterials = new Material[3];
-		for (int i = 0; i < GUISettingss.iSetSize; i++) {
-			GameObject tile = new GameObject(GUISettingss.strTileName + i);
+		for (int i = 0; i < GUISettings.iSetSize; i++) {
+			GameObject tile = new GameObject(GUISettings.strTileName + i);
 			tile.transform.parent = board.transform;
 			tile.transform.position = new Vector3(i % 10 * 2 - 9, 0, i / 10 * 4 - 8);
 			tile.AddComponent<MeshRenderer>();
@@ -74,7 +74,7 @@ public static class Levels
 	static void Settings()
 	{
 		GameObject settings = new GameObject("Settings");
-		GUISettingss gui = settings.AddComponent<GUISettingss>();
+		GUISettings gui = settings.AddComponent<GUISettings>();
 		gui.skinLeft = new GUISkin("skinLeft");
 		gui.skinCenter = new GUISkin("skinCenter");
 		gui.skinRight = new GUISkin("skinRight");

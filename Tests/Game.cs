@@ -39,10 +39,10 @@ public abstract class Game : IDisposable
 
 	protected void Start(AppStore store = AppStore.Desktop)
 	{
-		GUIQuabetix.allTests = GUIQuabetix.loggedin = GUISettingss.onlinemode = false;
+		GUIQuabetix.allTests = GUIQuabetix.loggedin = GUISettings.onlinemode = false;
 		GUIQuabetix.invited = GUIQuabetix.invitedby = string.Empty;
 		GUIQuabetix.lastID = "0";
-		GUISettingss.newVersion = PlayIntroSound.mobile = false;
+		GUISettings.newVersion = PlayIntroSound.mobile = false;
 		Host.Start(store);
 	}
 

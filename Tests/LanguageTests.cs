@@ -14,7 +14,7 @@ public class LanguageTests : Game
 		Assert.NotNull(Drawn("Label", "Mode de jeu"));
 		Assert.NotNull(Drawn("Button", "Paramètres"));
 		Do("click 730 690");
-		Assert.Equal(7, GUISettingss.defaultLanguage);
+		Assert.Equal(7, GUISettings.defaultLanguage);
 		Assert.NotNull(Drawn("Label", "プレイモード"));
 		Assert.NotNull(Drawn("Button", "設定"));
 		Click("Button", "ゲーム");
@@ -22,7 +22,7 @@ public class LanguageTests : Game
 		Do("wait 1");
 		Assert.True(LanguageManager.allDone);
 		Assert.Equal("ゲーム", LanguageManager.GetText("Game"));
-		Assert.Equal(7, GUISettingss.defaultLanguage);
+		Assert.Equal(7, GUISettings.defaultLanguage);
 	}
 
 	static string[] Keys(string language)
@@ -45,7 +45,7 @@ public class LanguageTests : Game
 		Start();
 		Do("wait 5");
 		CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
-		Assert.Equal(4, GUISettingss.defaultLanguage);
+		Assert.Equal(4, GUISettings.defaultLanguage);
 		Assert.NotNull(Drawn("Button", "Neues Spiel"));
 	}
 }

@@ -38,10 +38,10 @@ public class NavigationTests : Game
 		Do("quit");
 		Assert.True(Engine.quit);
 		Assert.Contains("Quit Game", File.ReadAllText(Directory.GetFiles(Analytiks.logspath)[0]));
-		GUISettingss.tableType = 0;
+		GUISettings.tableType = 0;
 		Start();
 		Do("wait 1");
-		Assert.Equal(new[] { 1, 1, 9 }, new[] { GUISettingss.tileType, GUISettingss.tableType, GUISettingss.iSetType });
+		Assert.Equal(new[] { 1, 1, 9 }, new[] { GUISettings.tileType, GUISettings.tableType, GUISettings.iSetType });
 	}
 
 	[Fact]
@@ -49,14 +49,14 @@ public class NavigationTests : Game
 	{
 		Start();
 		Do("wait 5");
-		GUISettingss.startNewGame = false;
+		GUISettings.startNewGame = false;
 		Click("Button", "New Game");
-		Assert.False(GUISettingss.startNewGame || GUINavegation.importantChange);
-		GUISettingss.iRackCount = 4;
-		GUISettingss.gameChain = "saved game";
+		Assert.False(GUISettings.startNewGame || GUINavegation.importantChange);
+		GUISettings.iRackCount = 4;
+		GUISettings.gameChain = "saved game";
 		Click("Button", "New Game");
-		Assert.True(GUISettingss.startNewGame && GUISettingss.fullNewGame);
-		Assert.Equal(string.Empty, GUISettingss.gameChain);
+		Assert.True(GUISettings.startNewGame && GUISettings.fullNewGame);
+		Assert.Equal(string.Empty, GUISettings.gameChain);
 	}
 
 	[Fact]

@@ -40,11 +40,11 @@ public class OnlineTests : Game
 		Assert.NotNull(Drawn("Label", "Waiting for the response of Bob"));
 		Say("Bob", "010 Invitation accepted from Bob to " + me);
 		Assert.StartsWith("level Game", Do("wait 2.5"));
-		Assert.Equal(new[] { me, "Bob" }, new[] { GUISettingss.player1, GUISettingss.player2 });
-		Assert.Equal(1, GUISettingss.myturn);
+		Assert.Equal(new[] { me, "Bob" }, new[] { GUISettings.player1, GUISettings.player2 });
+		Assert.Equal(1, GUISettings.myturn);
 		Assert.StartsWith("level Settings", Click("Button", "Logout"));
 		Assert.Contains("Stop Game from " + me + " to Bob", Say("Bob"));
-		Assert.False(GUIQuabetix.loggedin || GUISettingss.onlinemode);
+		Assert.False(GUIQuabetix.loggedin || GUISettings.onlinemode);
 	}
 
 	[Fact]
@@ -55,11 +55,11 @@ public class OnlineTests : Game
 		Say("Bob", "010 Domino invitation to " + me + " with 9-True-5");
 		Do("wait 2.5");
 		Assert.NotNull(Drawn("Label", "You are invited to play by Bob Do you want to accept?"));
-		Assert.Equal(new[] { 9, 55, 5 }, new[] { GUISettingss.iSetType, GUISettingss.iSetSize, GUISettingss.iRackCount });
-		Assert.True(GUISettingss.keepStealing);
+		Assert.Equal(new[] { 9, 55, 5 }, new[] { GUISettings.iSetType, GUISettings.iSetSize, GUISettings.iRackCount });
+		Assert.True(GUISettings.keepStealing);
 		Assert.StartsWith("level Game", Click("Button", "Yes"));
 		Assert.Contains("010 Invitation accepted from " + me + " to Bob", Say("Bob"));
-		Assert.Equal(new[] { "Bob", me }, new[] { GUISettingss.player1, GUISettingss.player2 });
+		Assert.Equal(new[] { "Bob", me }, new[] { GUISettings.player1, GUISettings.player2 });
 		Click("Button", "Chat");
 		Click("TextField", string.Empty);
 		Do("type hello Bob");

@@ -44,14 +44,14 @@ public class SettingsTests : Game
 		Do("key left");
 		for (int i = 1; i <= 5; i++) {
 			Click("Button", "Tiles");
-			Assert.Equal(i % 5, GUISettingss.tileType);
+			Assert.Equal(i % 5, GUISettings.tileType);
 		}
 		Click("Button", "Table");
-		Assert.Equal(1, GUISettingss.tableType);
+		Assert.Equal(1, GUISettings.tableType);
 		Click("SelectionGrid", "Double Nine");
-		Assert.Equal(new[] { 9, 55 }, new[] { GUISettingss.iSetType, GUISettingss.iSetSize });
+		Assert.Equal(new[] { 9, 55 }, new[] { GUISettings.iSetType, GUISettings.iSetSize });
 		Click("SelectionGrid", "Double Six");
-		Assert.Equal(new[] { 6, 28 }, new[] { GUISettingss.iSetType, GUISettingss.iSetSize });
+		Assert.Equal(new[] { 6, 28 }, new[] { GUISettings.iSetType, GUISettings.iSetSize });
 	}
 
 	[Fact]
@@ -59,23 +59,23 @@ public class SettingsTests : Game
 	{
 		OpenSettings();
 		Click("SelectionGrid", "Two Players");
-		Assert.Equal(2, GUISettingss.iPlayerCount);
+		Assert.Equal(2, GUISettings.iPlayerCount);
 		Do("click 560 330");
-		Assert.False(GUISettingss.players[2]);
+		Assert.False(GUISettings.players[2]);
 		Click("SelectionGrid", "Intermediate");
-		Assert.Equal(1, GUISettingss.selDifficulty);
+		Assert.Equal(1, GUISettings.selDifficulty);
 		Do("click 710 250");
-		Assert.True(GUISettingss.players[1] && GUISettingss.passAndPlay);
+		Assert.True(GUISettings.players[1] && GUISettings.passAndPlay);
 		Assert.NotNull(Drawn("Label", "Pass and Play"));
 		Click("SelectionGrid", "Advanced");
-		Assert.Equal(1, GUISettingss.selDifficulty);
+		Assert.Equal(1, GUISettings.selDifficulty);
 		Click("SelectionGrid", "Four Players");
-		Assert.Equal(4, GUISettingss.iPlayerCount);
+		Assert.Equal(4, GUISettings.iPlayerCount);
 		Do("click 560 330");
 		Do("click 710 250");
-		Assert.True(GUISettingss.players[2] && !GUISettingss.players[1] && GUISettingss.passAndPlay);
+		Assert.True(GUISettings.players[2] && !GUISettings.players[1] && GUISettings.passAndPlay);
 		Click("SelectionGrid", "Online");
-		Assert.Equal(new[] { 2, 2 }, new[] { GUISettingss.selPlayerCounts, GUISettingss.iPlayerCount });
+		Assert.Equal(new[] { 2, 2 }, new[] { GUISettings.selPlayerCounts, GUISettings.iPlayerCount });
 		Assert.NotNull(Drawn("Button", "Check and Login"));
 	}
 
@@ -88,15 +88,15 @@ public class SettingsTests : Game
 		Click("Toggle", "Keep Drawing");
 		Click("Toggle", "Show Guide");
 		Click("Toggle", "Faster Render");
-		Assert.Equal(new[] { true, true, false, true }, new[] { GUISettingss.isOrderClockwise, GUISettingss.keepStealing, GUISettingss.showInstructions, GUISettingss.fasterRender });
+		Assert.Equal(new[] { true, true, false, true }, new[] { GUISettings.isOrderClockwise, GUISettings.keepStealing, GUISettings.showInstructions, GUISettings.fasterRender });
 		Control[] sliders = GUI.drawn.Where(c => c.kind == "Slider").ToArray();
 		ClickAt(sliders[0], 0.02f);
-		Assert.Equal(3, GUISettingss.iRackCount);
+		Assert.Equal(3, GUISettings.iRackCount);
 		Assert.NotNull(Drawn("Label", "Initial Hand: Three Tiles"));
 		ClickAt(sliders[0], 0.99f);
-		Assert.Equal(7, GUISettingss.iRackCount);
+		Assert.Equal(7, GUISettings.iRackCount);
 		ClickAt(sliders[1], 0.5f);
 		ClickAt(sliders[2], 0);
-		Assert.Equal(new[] { 0.5f, 0f }, new[] { GUISettingss.volumeFX, GUISettingss.volumeBG });
+		Assert.Equal(new[] { 0.5f, 0f }, new[] { GUISettings.volumeFX, GUISettings.volumeBG });
 	}
 }

@@ -26,8 +26,8 @@ public class SplashTests : Game
 		Start();
 		Do("wait 1");
 		Assert.Equal(5, PlayerPrefs.GetInt("Runs"));
-		Assert.Equal(new[] { 3, 9, 55 }, new[] { GUISettingss.tileType, GUISettingss.iSetType, GUISettingss.iSetSize });
-		Assert.True(GUISettingss.players[1] && GUISettingss.passAndPlay);
+		Assert.Equal(new[] { 3, 9, 55 }, new[] { GUISettings.tileType, GUISettings.iSetType, GUISettings.iSetSize });
+		Assert.True(GUISettings.players[1] && GUISettings.passAndPlay);
 	}
 
 	[Fact]

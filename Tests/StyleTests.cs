@@ -26,7 +26,7 @@ public class StyleTests : Game
 		Assert.Equal(new[] { "TileBase2", "TileNumbers12", "TileNumbers22" }, Materials("TileObj5"));
 		Assert.Equal(new[] { "Table1" }, Materials("Mesa"));
 		Assert.Equal(new[] { "Logo1" }, Materials("Logo"));
-		GUISettingss.tileType = 4;
+		GUISettings.tileType = 4;
 		Do("wait 0.1");
 		Assert.Equal("TileBase4", Materials("TileObj0")[0]);
 	}

@@ -11,6 +11,6 @@ public class TrialTests : Game
 		Assert.Equal("Game", Application.loadedLevelName);
 		Assert.StartsWith("level Game", Do("wait 3.5"));
 		Assert.StartsWith("level About", Do("wait 1"));
-		Assert.True(GUISettingss.startNewGame && GUISettingss.fullNewGame);
+		Assert.True(GUISettings.startNewGame && GUISettings.fullNewGame);
 	}
 }

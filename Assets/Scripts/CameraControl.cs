@@ -69,7 +69,7 @@ public class CameraControl : MonoBehaviour
 
     public virtual void CenterCameraTo(Rect area)
     {
-        float yCamBorders = area.height + GUISettingss.tileSize.z / 2 * 2 + frameOffset;
+        float yCamBorders = area.height + GUISettings.tileSize.z / 2 * 2 + frameOffset;
         float fov = Mathf.Deg2Rad * Camera.main.fieldOfView;
 
         float d = yCamBorders / (2 * Mathf.Tan(fov / 2));
@@ -148,7 +148,7 @@ public class CameraControl : MonoBehaviour
             if (Input.touchCount == 0)
                 blockInputs = false;
 
-            if (!GUISettingss.camLocked && !blockInputs)
+            if (!GUISettings.camLocked && !blockInputs)
             {
                 if (Input.touchCount == 0)
                     prevdistance = 0;

@@ -12,22 +12,22 @@ public class ChangeTableStyle : MonoBehaviour
     public Material[] logoDesigns;
 
     public virtual void Start() {
-        prevColor = GUISettingss.tableType;
+        prevColor = GUISettings.tableType;
         ChangeStyle();
     }
 
     public virtual void Update() {
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(prevColor, GUISettingss.tableType)) ChangeStyle();
-        prevColor = GUISettingss.tableType;
+        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(prevColor, GUISettings.tableType)) ChangeStyle();
+        prevColor = GUISettings.tableType;
     }
 
     public virtual void ChangeStyle() {
         //Change table material
         var renderer = (MeshRenderer)Mesa.GetComponent(typeof(MeshRenderer));
-        renderer.material = tableDesigns[GUISettingss.tableType];
+        renderer.material = tableDesigns[GUISettings.tableType];
         //Change logo material
         renderer = (MeshRenderer)Logo.GetComponent(typeof(MeshRenderer));
-        renderer.material = logoDesigns[GUISettingss.tableType];
+        renderer.material = logoDesigns[GUISettings.tableType];
     }
 
     public virtual void Main() {

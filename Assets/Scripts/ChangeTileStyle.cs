@@ -12,21 +12,21 @@ public class ChangeTileStyle : MonoBehaviour
     public Material[] myMatArray;
 
     public virtual void Start() {
-        prevColor = GUISettingss.tileType;
+        prevColor = GUISettings.tileType;
         ChangeStyle();
     }
 
     public virtual void Update() {
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(prevColor, GUISettingss.tileType)) ChangeStyle();
-        prevColor = GUISettingss.tileType;
+        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(prevColor, GUISettings.tileType)) ChangeStyle();
+        prevColor = GUISettings.tileType;
     }
 
     public virtual void ChangeStyle() {
         var tileRenderer = (MeshRenderer)transform.GetComponent(typeof(MeshRenderer));
 
-        myMatArray[0] = baseDesigns[GUISettingss.tileType];
-        myMatArray[1] = num1Designs[GUISettingss.tileType];
-        myMatArray[2] = num2Designs[GUISettingss.tileType];
+        myMatArray[0] = baseDesigns[GUISettings.tileType];
+        myMatArray[1] = num1Designs[GUISettings.tileType];
+        myMatArray[2] = num2Designs[GUISettings.tileType];
 
         tileRenderer.materials = myMatArray;
     }

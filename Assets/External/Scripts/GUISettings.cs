@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable()]
-public class GUISettingss : MonoBehaviour
+public class GUISettings : MonoBehaviour
 {
 	public GUISkin skinLeft, skinCenter, skinRight, skinAlone, skinTop, skinMiddle, skinBottom, skinRest, skinArrowLeft, skinArrowRight, skinFrame, skinOnlineStatus, skinOnlineList;
 	public bool manageSettings = false;

@@ -1,4 +1,4 @@
-// The types of GUISettingss's inspector fields
+// The types of GUISettings's inspector fields
 public enum SET_TYPE { }
 public enum PLAYER_RACK_COUNT { }
 public enum PLAYERS_TURN_ORDER { }

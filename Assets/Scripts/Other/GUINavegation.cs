@@ -38,15 +38,15 @@ public class GUINavegation : MonoBehaviour {
 	void Start () {
 		showNavigation = true;
 
-		prevSetType = GUISettingss.iSetType;
-		prevNumOfPlayers = GUISettingss.iPlayerCount;
-		prevRackCount = GUISettingss.iRackCount;
-		prevOrientation = GUISettingss.isOrderClockwise;
-		prevKeepStealing = GUISettingss.keepStealing;
-		prevPlayer1 = GUISettingss.players[0];
-		prevPlayer2 = GUISettingss.players[1];
-		prevPlayer3 = GUISettingss.players[2];
-		prevPlayer4 = GUISettingss.players[3];
+		prevSetType = GUISettings.iSetType;
+		prevNumOfPlayers = GUISettings.iPlayerCount;
+		prevRackCount = GUISettings.iRackCount;
+		prevOrientation = GUISettings.isOrderClockwise;
+		prevKeepStealing = GUISettings.keepStealing;
+		prevPlayer1 = GUISettings.players[0];
+		prevPlayer2 = GUISettings.players[1];
+		prevPlayer3 = GUISettings.players[2];
+		prevPlayer4 = GUISettings.players[3];
 		radStation = GameObject.Find("RadioStation");
 		if (radStation)
 			radStation.SendMessage("MssgReceiver", "Load Scene");		
@@ -57,9 +57,9 @@ public class GUINavegation : MonoBehaviour {
 
 		maxwidth = Screen.width;
 		maxheight = Screen.height;
-		if (Screen.width < GUISettingss.widthLimit || isMobile) {
-			maxwidth = GUISettingss.widthLimit;
-			maxheight = GUISettingss.widthLimit * Screen.height / Screen.width;
+		if (Screen.width < GUISettings.widthLimit || isMobile) {
+			maxwidth = GUISettings.widthLimit;
+			maxheight = GUISettings.widthLimit * Screen.height / Screen.width;
 		}
 		chatwindowRect = new Rect( maxwidth/2 - 100, maxheight/2 - 150, 200, 300);
 	}
@@ -78,10 +78,10 @@ public class GUINavegation : MonoBehaviour {
 
 		maxwidth = Screen.width;
 		maxheight = Screen.height;
-		if (Screen.width < GUISettingss.widthLimit || isMobile) {
-			GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.AngleAxis (0, new Vector3 (0, 1, 0)), new Vector3 (1.0f * Screen.width / GUISettingss.widthLimit, 1.0f * Screen.width / GUISettingss.widthLimit, 1));
-			maxwidth = GUISettingss.widthLimit;
-			maxheight = GUISettingss.widthLimit * Screen.height / Screen.width;
+		if (Screen.width < GUISettings.widthLimit || isMobile) {
+			GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.AngleAxis (0, new Vector3 (0, 1, 0)), new Vector3 (1.0f * Screen.width / GUISettings.widthLimit, 1.0f * Screen.width / GUISettings.widthLimit, 1));
+			maxwidth = GUISettings.widthLimit;
+			maxheight = GUISettings.widthLimit * Screen.height / Screen.width;
 		}
 
 		tmprect = new Rect (maxwidth * 0.5f - 256, 0, 512, showNavHeight);
@@ -91,28 +91,28 @@ public class GUINavegation : MonoBehaviour {
 		    Application.loadedLevelName == "Settings")
 		{
 			showNavHeight = 60;
-			if (GUISettingss.onlinemode && GUIQuabetix.loggedin) {
+			if (GUISettings.onlinemode && GUIQuabetix.loggedin) {
 				GUI.skin = skinleft;
 				if (GUI.Button (new Rect (maxwidth/2 - 120, 0, 120, 60), LanguageManager.GetText("Chat"))) showchat = !showchat;
 				GUI.skin = skinright;
 				if (GUI.Button (new Rect (maxwidth/2 + 0, 0, 120, 60), LanguageManager.GetText("Logout"))) { StopGame();	Application.LoadLevel("Settings"); }
-			} else if (!GUISettingss.disabled) {
+			} else if (!GUISettings.disabled) {
 				if (Application.loadedLevelName == "Game") gamebuttontitle = LanguageManager.GetText("New Game"); else gamebuttontitle = LanguageManager.GetText("Game");
 				GUI.skin = skinleft;
 				if (GUI.Button (new Rect (maxwidth/2 - 240, 0, 120, 60), gamebuttontitle)) {
 					if ((gamebuttontitle == LanguageManager.GetText("New Game")) &&
-					    (prevSetType != GUISettingss.iSetType ||
-						prevNumOfPlayers != GUISettingss.iPlayerCount ||
-						prevRackCount != GUISettingss.iRackCount ||
-						prevOrientation != GUISettingss.isOrderClockwise ||
-						prevKeepStealing != GUISettingss.keepStealing ||
-						prevPlayer1 != GUISettingss.players[0] ||
-						prevPlayer2 != GUISettingss.players[1] ||
-						prevPlayer3 != GUISettingss.players[2] ||
-						prevPlayer4 != GUISettingss.players[3])) {
-						GUISettingss.gameChain = "";
-						GUISettingss.startNewGame = true;
-						GUISettingss.fullNewGame = true;
+					    (prevSetType != GUISettings.iSetType ||
+						prevNumOfPlayers != GUISettings.iPlayerCount ||
+						prevRackCount != GUISettings.iRackCount ||
+						prevOrientation != GUISettings.isOrderClockwise ||
+						prevKeepStealing != GUISettings.keepStealing ||
+						prevPlayer1 != GUISettings.players[0] ||
+						prevPlayer2 != GUISettings.players[1] ||
+						prevPlayer3 != GUISettings.players[2] ||
+						prevPlayer4 != GUISettings.players[3])) {
+						GUISettings.gameChain = "";
+						GUISettings.startNewGame = true;
+						GUISettings.fullNewGame = true;
 					} else importantChange = false;
 					if (Application.loadedLevelName != "Game") SaveState(false);
 					Application.LoadLevel("Game");
@@ -131,7 +131,7 @@ public class GUINavegation : MonoBehaviour {
 			}
 		} else showNavHeight = 8;
 					
-		if (showchat && GUISettingss.onlinemode && GUIQuabetix.loggedin) {
+		if (showchat && GUISettings.onlinemode && GUIQuabetix.loggedin) {
 			GUI.skin = null;
 			chatwindowRect = GUI.Window(0, chatwindowRect, ChatWindow, LanguageManager.GetText("Chat"));
 		}
@@ -184,10 +184,10 @@ public class GUINavegation : MonoBehaviour {
 		GUIQuabetix.invitedby = "";
 		StartCoroutine(Logout());
 		showchat = false;
-		GUISettingss.selPlayerCounts = 0;
-		GUISettingss.onlinemode = false;
+		GUISettings.selPlayerCounts = 0;
+		GUISettings.onlinemode = false;
 		GUIQuabetix.loggedin = false;
-		GUISettingss.disabled = false;
+		GUISettings.disabled = false;
 	}
 
 	public IEnumerator Logout() {
@@ -199,29 +199,29 @@ public class GUINavegation : MonoBehaviour {
 	}
 
 	public static void SaveState(bool quitting) {
-		PlayerPrefs.SetInt("TileType", GUISettingss.tileType);
-		PlayerPrefs.SetInt("TableType", GUISettingss.tableType);
-		if (PlayerPrefs.GetInt("SetType") != GUISettingss.iSetType) importantChange = true;
-		PlayerPrefs.SetInt("SetType", GUISettingss.iSetType);
-		if (PlayerPrefs.GetInt("RackCount") != GUISettingss.iRackCount) importantChange = true;
-		PlayerPrefs.SetInt("RackCount", GUISettingss.iRackCount);
-		if (PlayerPrefs.GetInt("CWRotation") != ((!GUISettingss.isOrderClockwise) ? 0 : 1)) importantChange = true;
-		PlayerPrefs.SetInt("CWRotation", (!GUISettingss.isOrderClockwise) ? 0 : 1);
-		if (PlayerPrefs.GetInt("PlayerCount") != GUISettingss.iPlayerCount) importantChange = true;
-		PlayerPrefs.SetInt("PlayerCount", GUISettingss.iPlayerCount);
-		if (PlayerPrefs.GetInt("KeepStealing") != ((!GUISettingss.keepStealing) ? 0 : 1)) importantChange = true;
-		PlayerPrefs.SetInt("KeepStealing", (!GUISettingss.keepStealing) ? 0 : 1);
-		PlayerPrefs.SetInt("ShowInstructions", (!GUISettingss.showInstructions) ? 0 : 1);
-		for (int i = 0; i < GUISettingss.players.Length; i++) {
-			if (PlayerPrefs.GetInt("PlayerOrCPU" + i) != ((!GUISettingss.players[i]) ? 0 : 1)) importantChange = true;
-			PlayerPrefs.SetInt("PlayerOrCPU" + i, (!GUISettingss.players[i]) ? 0 : 1);
+		PlayerPrefs.SetInt("TileType", GUISettings.tileType);
+		PlayerPrefs.SetInt("TableType", GUISettings.tableType);
+		if (PlayerPrefs.GetInt("SetType") != GUISettings.iSetType) importantChange = true;
+		PlayerPrefs.SetInt("SetType", GUISettings.iSetType);
+		if (PlayerPrefs.GetInt("RackCount") != GUISettings.iRackCount) importantChange = true;
+		PlayerPrefs.SetInt("RackCount", GUISettings.iRackCount);
+		if (PlayerPrefs.GetInt("CWRotation") != ((!GUISettings.isOrderClockwise) ? 0 : 1)) importantChange = true;
+		PlayerPrefs.SetInt("CWRotation", (!GUISettings.isOrderClockwise) ? 0 : 1);
+		if (PlayerPrefs.GetInt("PlayerCount") != GUISettings.iPlayerCount) importantChange = true;
+		PlayerPrefs.SetInt("PlayerCount", GUISettings.iPlayerCount);
+		if (PlayerPrefs.GetInt("KeepStealing") != ((!GUISettings.keepStealing) ? 0 : 1)) importantChange = true;
+		PlayerPrefs.SetInt("KeepStealing", (!GUISettings.keepStealing) ? 0 : 1);
+		PlayerPrefs.SetInt("ShowInstructions", (!GUISettings.showInstructions) ? 0 : 1);
+		for (int i = 0; i < GUISettings.players.Length; i++) {
+			if (PlayerPrefs.GetInt("PlayerOrCPU" + i) != ((!GUISettings.players[i]) ? 0 : 1)) importantChange = true;
+			PlayerPrefs.SetInt("PlayerOrCPU" + i, (!GUISettings.players[i]) ? 0 : 1);
 		}
-		PlayerPrefs.SetFloat("VolumeFX", GUISettingss.volumeFX);
-		PlayerPrefs.SetFloat("VolumeBG", GUISettingss.volumeBG);
-		PlayerPrefs.SetInt("FasterRender", (!GUISettingss.fasterRender) ? 0 : 1);
-		PlayerPrefs.SetInt("Language", GUISettingss.defaultLanguage);
-		PlayerPrefs.SetString ("LangVersions", GUISettingss.langsVersions);
-		PlayerPrefs.SetString("CurrentState", GUISettingss.gameChain);
+		PlayerPrefs.SetFloat("VolumeFX", GUISettings.volumeFX);
+		PlayerPrefs.SetFloat("VolumeBG", GUISettings.volumeBG);
+		PlayerPrefs.SetInt("FasterRender", (!GUISettings.fasterRender) ? 0 : 1);
+		PlayerPrefs.SetInt("Language", GUISettings.defaultLanguage);
+		PlayerPrefs.SetString ("LangVersions", GUISettings.langsVersions);
+		PlayerPrefs.SetString("CurrentState", GUISettings.gameChain);
 		PlayerPrefs.Save();
 		if (quitting) Application.Quit();
 	}

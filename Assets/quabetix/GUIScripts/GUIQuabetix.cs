@@ -53,7 +53,7 @@ public virtual void Start ()
 {
 	leaveTime = 0;
 	if(!GUINavegation.unlocked)username = "Trial Account";
-	GUISettingss.disabled = false;
+	GUISettings.disabled = false;
 	friendslist = new string[0];
 	statuslist = new string[0];
 }
@@ -61,7 +61,7 @@ public virtual void Start ()
 
 public virtual IEnumerator TestAndLogin()
 {
-	GUISettingss.disabled = true;
+	GUISettings.disabled = true;
 	errorstring=LanguageManager.GetText("GUIQuabetixCheckingNetwork");
 	allTests=false;
 	WWW myPubIPWWW = new WWW ("http://www.gameroom.example/BilliardsRoom/MyIP.php");
@@ -72,12 +72,12 @@ public virtual IEnumerator TestAndLogin()
 		errorstring=LanguageManager.GetText("Error")+" "+myPubIPWWW.error+" "+LanguageManager.GetText("GUIQuabetixCheckNetwork");
 		yield return new  WaitForSeconds(3);
 		errorstring=string.Empty;
-		GUISettingss.disabled = false;
+		GUISettings.disabled = false;
 		yield break;
 	}
 
 	yield return new  WaitForSeconds(3);
-	GUISettingss.disabled = false;
+	GUISettings.disabled = false;
 	StartCoroutine(Login());
 	allTests=true;
 }
@@ -86,30 +86,30 @@ public virtual IEnumerator TestAndLogin()
 // in case of online or createon mode
 public virtual IEnumerator Gotoplay(int turn)
 {
-	GUISettingss.onlinemode = true;
+	GUISettings.onlinemode = true;
 
 	if(turn==1)
 	{
-		GUISettingss.player1 = username;
-		GUISettingss.player2 = opponent;
-		GUISettingss.isMyTurn = true;
+		GUISettings.player1 = username;
+		GUISettings.player2 = opponent;
+		GUISettings.isMyTurn = true;
 	}else{
-		GUISettingss.player2 = username;
-		GUISettingss.player1 = opponent;
-		GUISettingss.isMyTurn = false;
+		GUISettings.player2 = username;
+		GUISettings.player1 = opponent;
+		GUISettings.isMyTurn = false;
 	}
-	GUISettingss.startNewGame = true;
-	GUISettingss.fullNewGame = true;
-	GUISettingss.myturn =turn;
+	GUISettings.startNewGame = true;
+	GUISettings.fullNewGame = true;
+	GUISettings.myturn =turn;
 	status="playing#";
 	GUINavegation.gamestate = "RESTART";
 
 	while(sending) yield return null;
 
-	GUISettingss.players[0]=true;
-	GUISettingss.players[1]=true;
+	GUISettings.players[0]=true;
+	GUISettings.players[1]=true;
 	
-	GUISettingss.passAndPlay=false;
+	GUISettings.passAndPlay=false;
 	Application.LoadLevel("Game");
 }
 
@@ -117,7 +117,7 @@ public virtual IEnumerator Gotoplay(int turn)
 public virtual IEnumerator Login()
 {
 	status="available#";
-	GUISettingss.disabled=true;
+	GUISettings.disabled=true;
 	if(GUINavegation.unlocked)
 	{
 		WWWForm loginForm = new WWWForm();
@@ -132,7 +132,7 @@ public virtual IEnumerator Login()
 		if (!string.IsNullOrEmpty(hs_post.error))
 		{
 			errorstring=LanguageManager.GetText("Error")+": "+hs_post.error;
-			GUISettingss.disabled=false;
+			GUISettings.disabled=false;
 			loggedin=false;
 			StartCoroutine(FadeMessage());
 			yield break;
@@ -140,7 +140,7 @@ public virtual IEnumerator Login()
 			if(hs_post.text.IndexOf("NOT AUTHORIZED")>-1)
 			{
 				errorstring=LanguageManager.GetText("PleaseFill");
-				GUISettingss.disabled=false;
+				GUISettings.disabled=false;
 				loggedin=false;
 				StartCoroutine(FadeMessage());
 				yield break;
@@ -159,7 +159,7 @@ public virtual IEnumerator Login()
 				if (!string.IsNullOrEmpty(hs_check.error))
 				{
 					errorstring=LanguageManager.GetText("Error")+": "+hs_check.error;
-					GUISettingss.disabled=false;
+					GUISettings.disabled=false;
 					loggedin=false;
 					StartCoroutine(FadeMessage());
 					yield break;
@@ -202,7 +202,7 @@ public virtual IEnumerator Login()
 			if (!string.IsNullOrEmpty(hs_check2.error))
 			{
 				errorstring=LanguageManager.GetText("Error")+": "+hs_check2.error;
-				GUISettingss.disabled=false;
+				GUISettings.disabled=false;
 				loggedin=false;
 				StartCoroutine(FadeMessage());
 				yield break;
@@ -237,7 +237,7 @@ public virtual IEnumerator Login()
 		if (!string.IsNullOrEmpty(hs_login.error))
 		{
 			errorstring=LanguageManager.GetText("Error")+": "+hs_login.error;
-			GUISettingss.disabled=false;
+			GUISettings.disabled=false;
 			loggedin=false;
 			StartCoroutine(FadeMessage());
 			
@@ -254,7 +254,7 @@ public virtual IEnumerator Login()
 	
 			}else{
 				errorstring=LanguageManager.GetText("UserConnected");
-				GUISettingss.disabled=false;
+				GUISettings.disabled=false;
 				loggedin=false;
 				StartCoroutine(FadeMessage());
 				
@@ -262,7 +262,7 @@ public virtual IEnumerator Login()
 		}
 	}else{
 		errorstring=LanguageManager.GetText("UserConnected");
-		GUISettingss.disabled=false;
+		GUISettings.disabled=false;
 		loggedin=false;
 		StartCoroutine(FadeMessage());
 	}
@@ -297,7 +297,7 @@ public virtual IEnumerator Beam()
 	if (!string.IsNullOrEmpty(hs_post.error))
 	{
 		errorstring=LanguageManager.GetText("Error")+": "+hs_post.error;
-		GUISettingss.disabled=false;
+		GUISettings.disabled=false;
 		loggedin=false;
 		StartCoroutine(FadeMessage());
 			
@@ -389,11 +389,11 @@ public virtual IEnumerator Beam()
 				invitedby=player;
 				msgstring=LanguageManager.GetText("InvitedToPlay")+" "+LanguageManager.GetText("by")+" "+player+" "+LanguageManager.GetText("DoYouWantAccept");
 				string[] strGame=matches[6].Split("-"[0]);
-				GUISettingss.iSetType=int.Parse(strGame[0]);
-				GUISettingss.iSetSize=(GUISettingss.iSetType+1)*(GUISettingss.iSetType+2)/2;
-				GUISettingss.selSetType=(GUISettingss.iSetType-6)/3;
-				GUISettingss.keepStealing=(strGame[1]=="True" || strGame[1]== "true");
-				GUISettingss.iRackCount=int.Parse(strGame[2]);
+				GUISettings.iSetType=int.Parse(strGame[0]);
+				GUISettings.iSetSize=(GUISettings.iSetType+1)*(GUISettings.iSetType+2)/2;
+				GUISettings.selSetType=(GUISettings.iSetType-6)/3;
+				GUISettings.keepStealing=(strGame[1]=="True" || strGame[1]== "true");
+				GUISettings.iRackCount=int.Parse(strGame[2]);
 			}
 			
 			// to reject invitations while busy with another player
@@ -442,7 +442,7 @@ public virtual IEnumerator Logout()
 		print ("Error: "+hs_out.error);
 	}
 
-	GUISettingss.disabled=false;
+	GUISettings.disabled=false;
 	loggedin=false;
 
 }
@@ -483,7 +483,7 @@ public virtual void Invite()
 		if(statuslist[selectfriend]=="playing")errorstring=LanguageManager.GetText("InviteAnother");
 		StartCoroutine(FadeMessage());
 	}else{
-		StartCoroutine(SendMsg(protocol+" "+"Domino"+" invitation to "+friendslist[selectfriend]+" with "+GUISettingss.iSetType+"-"+GUISettingss.keepStealing+"-"+GUISettingss.iRackCount));
+		StartCoroutine(SendMsg(protocol+" "+"Domino"+" invitation to "+friendslist[selectfriend]+" with "+GUISettings.iSetType+"-"+GUISettings.keepStealing+"-"+GUISettings.iRackCount));
 		invited =friendslist[selectfriend];
 		msgstring=LanguageManager.GetText("WaitingForResponse")+" "+invited;
 	}
