@@ -94,19 +94,19 @@ public class PlayIntroSound : MonoBehaviour {
 		PlayerPrefs.SetInt ("Runs", Analytiks.runs);
 		Analytiks.totalsessions = PlayerPrefs.GetInt ("TotalSessions", 0);
 		
-		int nposlan =0;
-		if(appStore== AppStore.Web) nposlan = 5;
-		string aca =Application.systemLanguage.ToString();
-		for (int i=0; i<12; i++) {
-			if (LanguageManager.langNames[i] == aca) nposlan = i;
+		int systemLanguageIndex =0;
+		if(appStore== AppStore.Web) systemLanguageIndex = 5;
+		string systemLanguage =Application.systemLanguage.ToString();
+		for (int i=0; i<LanguageManager.langNames.Length; i++) {
+			if (LanguageManager.langNames[i] == systemLanguage) systemLanguageIndex = i;
 		}
-		GUISettings.defaultLanguage= PlayerPrefs.GetInt("Language",nposlan);
+		GUISettings.defaultLanguage= PlayerPrefs.GetInt("Language",systemLanguageIndex);
 		StartCoroutine (LanguageManager.LoadLanguage (GUISettings.defaultLanguage));
 
-		string tl= "Arabic,1\nChinese,1\nEnglish,1\nFrench,1\nGerman,1\nHindi,1\nItalian,1\nJapanese,1\nKorean,1\nPortuguese,1\nRussian,1\nSpanish,1";
-		GUISettings.langsVersions = PlayerPrefs.GetString ("LangVersions",tl);
-		if (GUISettings.langsVersions.Length < 50) GUISettings.langsVersions = tl;
-		if (GUISettings.langsVersions == null) GUISettings.langsVersions = tl;
+		string defaultVersions= "Arabic,1\nChinese,1\nEnglish,1\nFrench,1\nGerman,1\nHindi,1\nItalian,1\nJapanese,1\nKorean,1\nPortuguese,1\nRussian,1\nSpanish,1";
+		GUISettings.langsVersions = PlayerPrefs.GetString ("LangVersions",defaultVersions);
+		if (GUISettings.langsVersions.Length < 50) GUISettings.langsVersions = defaultVersions;
+		if (GUISettings.langsVersions == null) GUISettings.langsVersions = defaultVersions;
 				
 		theemail = PlayerPrefs.GetString("Email", string.Empty);
 		thecode = PlayerPrefs.GetString("KeyCode", string.Empty);
@@ -282,10 +282,10 @@ public class PlayIntroSound : MonoBehaviour {
 		}
 		GUI.skin = skinrest;
 		GUI.skin.label.alignment = TextAnchor.UpperCenter;
-		GUI.Label (new Rect (w / 2 - 200, (float)h * 0.1f, 400, 50), messageString);
+		GUI.Label (new Rect (w / 2 - 200, h * 0.1f, 400, 50), messageString);
 		if ((appStore == AppStore.Desktop && PlayIntroSound.publmayorversion != PlayIntroSound.mayorversion)) {
 			GUISettings.newVersion=true;
-			if (GUI.Button (new Rect (w / 2 - 130, (int)(h - 80), 260, 60), LanguageManager.GetText ("Download New Version"))) {
+			if (GUI.Button (new Rect (w / 2 - 130, h - 80, 260, 60), LanguageManager.GetText ("Download New Version"))) {
 				if (Application.platform == RuntimePlatform.OSXPlayer)
 					Application.OpenURL ("http://www.quabetix.com/" + gameNameURL + "/downloads/MacOSX/" + gameNameZIP + ".zip");
 				if (Application.platform == RuntimePlatform.WindowsPlayer)

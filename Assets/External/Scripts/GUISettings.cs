@@ -279,7 +279,7 @@ public class GUISettings : MonoBehaviour
 
                 if (!GUINavegation.unlocked) GUI.enabled = false;
                 GUIQuabetix.username = GUI.TextField(new Rect(groupwidth * 0.5f - 100, (maxheight * 0.5f) - 240 + offy, 200, 60), GUIQuabetix.username);
-                GUIQuabetix.password = GUI.PasswordField(new Rect(groupwidth * 0.5f - 100, (maxheight * 0.5f) - 160 + offy, 200, 60), GUIQuabetix.password, "*"[0]);
+                GUIQuabetix.password = GUI.PasswordField(new Rect(groupwidth * 0.5f - 100, (maxheight * 0.5f) - 160 + offy, 200, 60), GUIQuabetix.password, '*');
                 if (!GUINavegation.unlocked) GUI.enabled = true;
                 
                 if (disabled) GUI.enabled = false;

@@ -74,8 +74,6 @@ public class GUINavegation : MonoBehaviour {
 
 		if (appStore == AppStore.TresDm && !unlocked) return;
 
-		Rect		tmprect = new Rect();
-
 		maxwidth = Screen.width;
 		maxheight = Screen.height;
 		if (Screen.width < GUISettings.widthLimit || isMobile) {
@@ -84,7 +82,6 @@ public class GUINavegation : MonoBehaviour {
 			maxheight = GUISettings.widthLimit * Screen.height / Screen.width;
 		}
 
-		tmprect = new Rect (maxwidth * 0.5f - 256, 0, 512, showNavHeight);
 		if ((Application.loadedLevelName == "Game" && showNavigation) ||
 		    Application.loadedLevelName == "About" ||
 		    Application.loadedLevelName == "Instructions" ||

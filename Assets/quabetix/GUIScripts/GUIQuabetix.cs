@@ -179,8 +179,8 @@ public virtual IEnumerator Login()
 						}
 					}
 
-					WWW logo = new WWW( servername+"logout.php?name=00001");
-					yield return logo;
+					WWW hs_logout = new WWW( servername+"logout.php?name=00001");
+					yield return hs_logout;
 				}
 			}
 		}
@@ -222,8 +222,8 @@ public virtual IEnumerator Login()
 					}
 				}
 				
-				WWW logo2 = new WWW( servername+"logout.php?name=00001");
-				yield return logo2;
+				WWW hs_logout2 = new WWW( servername+"logout.php?name=00001");
+				yield return hs_logout2;
 			}
 		}
 	}
@@ -242,7 +242,7 @@ public virtual IEnumerator Login()
 			StartCoroutine(FadeMessage());
 			
 		}else{
-			string[] strings=hs_login.text .Split("\n"[0]);
+			string[] strings=hs_login.text .Split('\n');
 			if(strings.Length>8)
 			{
 				userid=strings[7];
@@ -349,7 +349,7 @@ public virtual IEnumerator Beam()
 			friends=friends.Substring(friends.IndexOf("*")+1);
 			string msg = friends.Substring(0,friends.IndexOf("|"));
 			friends=friends.Substring(friends.IndexOf("|")+1);
-			string[] matches = msg.Split(" "[0]);
+			string[] matches = msg.Split(' ');
 			
 			//  to manage users that did not accept
 			if(invited==player && msg.IndexOf(protocol+ " Invitation denied from "+invited+" to "+username)>-1)
@@ -388,7 +388,7 @@ public virtual IEnumerator Beam()
 			{
 				invitedby=player;
 				msgstring=LanguageManager.GetText("InvitedToPlay")+" "+LanguageManager.GetText("by")+" "+player+" "+LanguageManager.GetText("DoYouWantAccept");
-				string[] strGame=matches[6].Split("-"[0]);
+				string[] strGame=matches[6].Split('-');
 				GUISettings.iSetType=int.Parse(strGame[0]);
 				GUISettings.iSetSize=(GUISettings.iSetType+1)*(GUISettings.iSetType+2)/2;
 				GUISettings.selSetType=(GUISettings.iSetType-6)/3;
