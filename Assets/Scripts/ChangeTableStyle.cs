@@ -7,18 +7,18 @@ public class ChangeTableStyle : MonoBehaviour
     //variable declaration
     public Transform Mesa;
     public Transform Logo;
-    private object prevColor;
+    private object prevTableType;
     public Material[] tableDesigns;
     public Material[] logoDesigns;
 
     public virtual void Start() {
-        prevColor = GUISettings.tableType;
+        prevTableType = GUISettings.tableType;
         ChangeStyle();
     }
 
     public virtual void Update() {
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(prevColor, GUISettings.tableType)) ChangeStyle();
-        prevColor = GUISettings.tableType;
+        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(prevTableType, GUISettings.tableType)) ChangeStyle();
+        prevTableType = GUISettings.tableType;
     }
 
     public virtual void ChangeStyle() {

@@ -5,20 +5,20 @@ using UnityEngine;
 public class ChangeTileStyle : MonoBehaviour
 {
     //variable declaration
-    private object prevColor;
+    private object prevTileType;
     public Material[] baseDesigns;
     public Material[] num1Designs;
     public Material[] num2Designs;
     public Material[] myMatArray;
 
     public virtual void Start() {
-        prevColor = GUISettings.tileType;
+        prevTileType = GUISettings.tileType;
         ChangeStyle();
     }
 
     public virtual void Update() {
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(prevColor, GUISettings.tileType)) ChangeStyle();
-        prevColor = GUISettings.tileType;
+        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(prevTileType, GUISettings.tileType)) ChangeStyle();
+        prevTileType = GUISettings.tileType;
     }
 
     public virtual void ChangeStyle() {
