@@ -42,7 +42,7 @@ public abstract class Game : IDisposable
 		GUIQuabetix.allTests = GUIQuabetix.loggedin = GUISettings.onlinemode = false;
 		GUIQuabetix.invited = GUIQuabetix.invitedby = string.Empty;
 		GUIQuabetix.lastID = "0";
-		GUISettings.newVersion = PlayIntroSound.mobile = false;
+		GUISettings.newVersion = GUISettings.disabled = PlayIntroSound.mobile = false;
 		Host.Start(store);
 	}
 

@@ -116,7 +116,7 @@ public class OnlineTests : Game
 		Say("Dave", "009 Domino invitation to " + me + " with 6-False-7");
 		Do("wait 2.5");
 		Assert.NotNull(Drawn("Label", "Dave sent you an invitation from a different game version."));
-		Assert.Contains("Different protocols from " + me + " to Dave", Say("Dave"));
+		Assert.Contains("009 Different protocols from " + me + " to Dave", Say("Dave"));
 	}
 
 	[Fact]

@@ -35,6 +35,11 @@ public class SettingsTests : Game
 		Assert.Equal("Style", Page());
 		Do("key right");
 		Assert.Equal("Play Mode", Page());
+		Do("key left");
+		Assert.Equal(280, Drawn("Button", "Tiles").rect.x);
+		GUISettings.disabled = true;
+		Do("click 790 130");
+		Assert.Equal("Style", Page());
 	}
 
 	[Fact]

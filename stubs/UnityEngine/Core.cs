@@ -231,6 +231,7 @@ namespace UnityEngine
 			foreach (Coroutine co in coroutines.ToArray()) {
 				if (co.startFrame == frameCount || co.owner.gameObject.destroyed || !co.owner.gameObject.activeInHierarchy) continue;
 				if (co.waitingOn is WaitForSeconds && Time.time < co.resumeAt) continue;
+				if (co.waitingOn is Coroutine && coroutines.Contains((Coroutine)co.waitingOn)) continue;
 				if (!Step(co)) coroutines.Remove(co);
 			}
 			foreach (MonoBehaviour b in Live(true)) Call(b, "LateUpdate");

@@ -171,6 +171,7 @@ public class GUISettings : MonoBehaviour
             groupOffset = (int)Mathf.SmoothStep(groupOffset, (settingsGroup - 1) * -1000, 15f / 4 * (Time.time - tTime));
             yield return null;
         }
+        groupOffset = (settingsGroup - 1) * -1000;
     }
 
     public void OnGUI()
@@ -412,7 +413,7 @@ public class GUISettings : MonoBehaviour
             if (GUI.Button(new Rect(maxwidth / 2 - 180, 100, 60, 60), string.Empty))
             {
             }
-            GUI.enabled = true;
+            GUI.enabled = !disabled;
             GUI.Label(new Rect(maxwidth / 2 - 300, 100, 600, 60), LanguageManager.GetText("SettingsStyle"));
             GUI.skin = skinArrowRight;
             if (GUI.Button(new Rect(maxwidth / 2 + 120, 100, 60, 60), string.Empty))

@@ -273,7 +273,7 @@ public virtual IEnumerator Beacon()
 {
 	while(loggedin)
 	{
-		StartCoroutine(Beam());
+		yield return StartCoroutine(Beam());
 		yield return new WaitForSeconds(2);
 	}
 }
@@ -404,7 +404,7 @@ public virtual IEnumerator Beam()
 			
 			if(!msg.StartsWith(protocol) && msg.IndexOf("invitation to "+username)>-1)
 			{
-				StartCoroutine(SendMsg(protocol+" "+" Different protocols from "+username+" to "+player));
+				StartCoroutine(SendMsg(matches[0]+" Different protocols from "+username+" to "+player));
 				if(invited==string.Empty && invitedby==string.Empty)
 				{
 					errorstring=player+" "+LanguageManager.GetText("SentInvitationDiffVersion");
